@@ -1,0 +1,6 @@
+namespace Sellerix.Bundles.DAL.Repository
+{
+    public interface IBundleVersionRepository
+    {
+    }
+}
