@@ -14,6 +14,7 @@ namespace Sellerix.Bundles.DAL.Repository.NpgsqlEF.Migrations
             // Schema changes must come from explicit migrations; model changes are never applied
             // automatically.
             AutomaticMigrationsEnabled = false;
+            MigrationsNamespace = "Sellerix.Bundles.DAL.Migrations";
         }
 
         /// <summary>
