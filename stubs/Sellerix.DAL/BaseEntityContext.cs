@@ -15,7 +15,7 @@ namespace Sellerix.DAL.Repositories.DbHelper
         {
         }
 
-        public IEnumerable<DbEntityEntry<T>> Added<T> (
+        public IEnumerable<DbEntityEntry<T>> Added<T>(
         ) where T : class
         {
             return ChangeTracker.Entries<T> ()

@@ -10,7 +10,7 @@ namespace Sellerix.DAL.Repositories.DbHelper
         /// <summary>
         /// The context's entries of T in the Added state.
         /// </summary>
-        IEnumerable<DbEntityEntry<T>> Added<T> (
+        IEnumerable<DbEntityEntry<T>> Added<T>(
         ) where T : class;
     }
 }

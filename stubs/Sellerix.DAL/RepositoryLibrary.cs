@@ -31,7 +31,7 @@ namespace Sellerix.DAL.Repositories
 
         public TContext Context { get; }
 
-        public TRepository Get<TRepository> (
+        public TRepository Get<TRepository>(
         ) where TRepository : new()
         {
             var repository = new TRepository ();
