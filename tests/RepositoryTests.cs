@@ -44,6 +44,7 @@ namespace Sellerix.Bundles.DAL.Tests
             using (var library = new RepositoryLibrary ())
             {
                 var items = library.Get<BundleItemRepository> ();
+                Assert.NotNull (items.Find (1, "core", version.Id));
                 Assert.Null (items.FindAdded (1, "core", version.Id));
                 Assert.False (items.AnyAdded (1, "core", version.Id));
 
