@@ -39,17 +39,17 @@ namespace Npgsql
 
                     return Select (query.Query);
                 case DbInsertCommandTree insert:
-                    return "INSERT INTO " + Target (insert.Target)
+                    return "INSERT INTO " + From (insert.Target)
                         + " (" + string.Join (", ", insert.SetClauses.Cast<DbSetClause> ().Select (set => Column (set.Property))) + ")"
                         + " VALUES (" + string.Join (", ", insert.SetClauses.Cast<DbSetClause> ().Select (set => Sql (set.Value))) + ")"
                         + Returning (insert.Returning);
                 case DbUpdateCommandTree update:
-                    return "UPDATE " + Target (update.Target)
+                    return "UPDATE " + From (update.Target)
                         + " SET " + string.Join (", ", update.SetClauses.Cast<DbSetClause> ().Select (set => Column (set.Property) + " = " + Sql (set.Value)))
                         + " WHERE " + Sql (update.Predicate)
                         + Returning (update.Returning);
                 case DbDeleteCommandTree delete:
-                    return "DELETE FROM " + Target (delete.Target) + " WHERE " + Sql (delete.Predicate);
+                    return "DELETE FROM " + From (delete.Target) + " WHERE " + Sql (delete.Predicate);
             }
 
             throw new NotSupportedException (tree.GetType ().Name);
@@ -84,13 +84,6 @@ namespace Npgsql
         )
         {
             return Quote (set.Schema) + "." + Quote (set.Table ?? set.Name);
-        }
-
-        private string Target(
-            DbExpressionBinding target
-        )
-        {
-            return Table (((DbScanExpression) target.Expression).Target) + " AS " + Quote (target.VariableName);
         }
 
         private static string Column(
