@@ -35,15 +35,15 @@ namespace Sellerix.Bundles.DAL.Migrations
             var connectionString = ConfigurationManager.ConnectionStrings["BundleEntities"].ConnectionString;
             try
             {
-                using (var connection1 = new NpgsqlConnection(connectionString))
+                using (var connection = new NpgsqlConnection(connectionString))
                 {
-                    connection1.Open();
+                    connection.Open();
                     using (var selectCommand = new NpgsqlCommand())
                     {
-                        selectCommand.Connection = connection1;
+                        selectCommand.Connection = connection;
                         selectCommand.CommandText = sqlCommand;
                         var result = selectCommand.ExecuteScalar();
-                        connection1.Close();
+                        connection.Close();
                         return Convert.ToInt32(result);
                     }
                 }
