@@ -153,12 +153,13 @@ namespace Npgsql
                 case DbGroupByExpression group:
                     aliases[group.Input.GroupVariableName] = group.Input.VariableName;
                     var names = ((RowType) ((CollectionType) group.ResultType.EdmType).TypeUsage.EdmType).Properties;
-                    var columns = group.Keys.Select (Sql)
+                    var keys = group.Keys.Select (Sql).ToList ();
+                    var columns = keys
                         .Concat (group.Aggregates.Select (Aggregate))
                         .Zip (names, (column, name) => column + " AS " + Quote (name.Name));
                     return "SELECT " + string.Join (", ", columns)
                         + " FROM " + From (group.Input.Expression, group.Input.VariableName)
-                        + (group.Keys.Count == 0 ? "" : " GROUP BY " + string.Join (", ", group.Keys.Select (Sql)));
+                        + (keys.Count == 0 ? "" : " GROUP BY " + string.Join (", ", keys));
             }
 
             throw new NotSupportedException (expression.ExpressionKind.ToString ());
